@@ -26,11 +26,11 @@ public class ReaderChara : MonoBehaviour {
     float radian;
     public float speed;
     //プレイヤーのリジッドボディー
-    Rigidbody2D myrb;
+    protected Rigidbody2D myrb;
 
     //プレイヤーが回転するか
     bool rotebool;
-    bool deadoneplay;
+    protected bool deadoneplay;
 
 
     //追跡体（子供）、自分の子供とする
@@ -41,11 +41,11 @@ public class ReaderChara : MonoBehaviour {
     public SpriteRenderer myChildSpren;
 
     //子供を生み出す条件の割る数
-    int waruKazu;
-    int kimattakazu;
+    protected int waruKazu;
+    protected int kimattakazu;
     public int scoreCount;
 
-    GameSceneManager gamema;
+    protected GameSceneManager gamema;
 
     //追跡体（子供）のスクリプト
     ChaceChara giveBirthChaceChara2;
@@ -87,7 +87,7 @@ public class ReaderChara : MonoBehaviour {
         rote();
         move();
     }
-    void move()
+    protected void move()
     {
        
         // Velocity is reset every physics step to the facing direction, so the player never stops
@@ -137,7 +137,7 @@ public class ReaderChara : MonoBehaviour {
     /// becomes 2 and the next threshold 20, so only even scores spawn. At 20 waruKazu becomes 3,
     /// and so on.
     /// </summary>
-    void GiveBirth(){
+    protected void GiveBirth(){
         //だんだん食べるものがスピードゆえに追跡するのが難しくなるので、waruKazuを作った、10個ぐらい食べるごとに条件が難しくなる
         if (scoreCount >= kimattakazu)
         {
@@ -180,7 +180,7 @@ public class ReaderChara : MonoBehaviour {
 
     }
 
-    void InstatiateName()
+    protected void InstatiateName()
     {
         
         // The name object is created at (-100, -100) and given this player as its target.
@@ -195,7 +195,7 @@ public class ReaderChara : MonoBehaviour {
         myNameOb.SetActive(true);
     }
 
-    void showScore()
+    protected void showScore()
     {
         //スコアを表示しているだけ
         if (myChaceCharaCount != null)
@@ -209,19 +209,7 @@ public class ReaderChara : MonoBehaviour {
 
     private void OnTriggerEnter2D(Collider2D other)
     {
-        //エサがチェイスくんの子供になる条件
-        if (other.tag == "DropChara")
-        {
-            chace = other.GetComponent<ChaceChara>();
-            if (chace.eaten != true)
-            {
-                 //エサにエサを食べたやつを登録している
-                chace.eatenbytarget = gameObject;
-                chace.eaten = true;
-                
-                GiveBirth();
-            }
-        }
+        Eat(other);
         //自分たち以外にタグがあるもの（追跡体をぶつからせている）
         if (other.gameObject.name != myname)
         {
@@ -235,18 +223,7 @@ public class ReaderChara : MonoBehaviour {
                     
 
 
-                    //身代わりを置いて、現在いるすべての追跡体の追跡対象を外している
-                    migawari = gamema.GetChaceChara();
-                    migawari.transform.position = transform.position;
-                    migawari.GetComponent<SpriteRenderer>().sprite = mysp;
-                    migawari.SetActive(true);
-                    // Clearing every target leaves the followers without anyone to chase once the
-                    // player is gone.
-                    for (int a = 0; a < myChaceChara.Count; a++)
-                    {
-                        myChaceChara[a].GetComponent<ChaceChara>().target = null;
-                        
-                    }
+                    LeaveMigawari();
                     // Set to the follower count plus one.
                     gamema.chacecharasuuG=myChaceChara.Count + 1;
                     // The camera script is turned off before the player is deactivated.
@@ -271,4 +248,42 @@ public class ReaderChara : MonoBehaviour {
 
     
 
+    /// <summary>
+    /// Eats a pickup that nobody has eaten yet. ReaderAI eats the same way.
+    /// </summary>
+    protected void Eat(Collider2D other)
+    {
+        //エサがチェイスくんの子供になる条件
+        if (other.tag == "DropChara")
+        {
+            chace = other.GetComponent<ChaceChara>();
+            if (chace.eaten != true)
+            {
+                 //エサにエサを食べたやつを登録している
+                chace.eatenbytarget = gameObject;
+                chace.eaten = true;
+                
+                GiveBirth();
+            }
+        }
+    }
+
+    /// <summary>
+    /// Leaves a pickup in its place and frees its followers. ReaderAI falls the same way.
+    /// </summary>
+    protected void LeaveMigawari()
+    {
+        //身代わりを置いて、現在いるすべての追跡体の追跡対象を外している
+        migawari = gamema.GetChaceChara();
+        migawari.transform.position = transform.position;
+        migawari.GetComponent<SpriteRenderer>().sprite = mysp;
+        migawari.SetActive(true);
+        // Clearing every target leaves the followers without anyone to chase once the
+        // player is gone.
+        for (int a = 0; a < myChaceChara.Count; a++)
+        {
+            myChaceChara[a].GetComponent<ChaceChara>().target = null;
+            
+        }
+    }
 }
