@@ -482,8 +482,8 @@ public class GameSceneManager : MonoBehaviour {
 	{
 		if (gamemode == "vs") {
 			// In versus mode, the knockout rank is the number of characters still alive at that
-			// moment.
-			playerRank = _liveChara.Count;
+			// moment plus the player, whom ReaderChara has already taken out of _liveChara.
+			playerRank = _liveChara.Count + 1;
 			killedName.text = enemyN;
 			highscore = PlayerPrefs.GetInt (key, 0);
 			if ( highscore < reaChara.scoreCount) {

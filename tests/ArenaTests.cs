@@ -142,6 +142,7 @@ public class ArenaTests
         Assert.Equal(rival.name, gm.killedName.text);
         Assert.Equal(3, PlayerPrefs.GetInt("HIGH SCORE", 0));
         Assert.Equal(13, PlayerPrefs.GetInt("MYEMOJI", 0));
+        Assert.Equal(30, PlayerPrefs.GetInt("BEFORERANK", 0));
         Assert.False(GameObject.FindGameObjectWithTag("MainCamera").GetComponent<KoteiCamera>().enabled);
     }
 
@@ -156,6 +157,18 @@ public class ArenaTests
         Assert.Equal("3", gm.totyuuscore.text);
         Assert.Equal(new Color32(144, 255, 173, 255), gm.totyuuscore2.color);
         Assert.Equal(100, PlayerPrefs.GetInt("HIGH SCORE", 0));
+    }
+
+    [Fact]
+    public void KnockOutRankCountsTheRivalsStillAliveAndThePlayer()
+    {
+        var gm = Started("vs");
+        foreach (var rival in Rivals(gm).Skip(4)) IntoWall(rival.gameObject);
+        Assert.Equal(5, gm._liveChara.Count);
+        IntoWall(Player);
+        Wait(1);
+        Assert.Equal("#5", gm.totyuuRank.text);
+        Assert.Equal(5, PlayerPrefs.GetInt("BEFORERANK", 0));
     }
 
     [Fact]
