@@ -40,7 +40,7 @@ public static class Arena
                 case "down":
                 case "move": Host.Finger(true, new Vector2(Number(1), Number(2))); return null;
                 case "up": Host.Finger(false, Input.mousePosition); return null;
-                case "home": Manager.OnClickReturnHome(); return null;
+                case "home": Manager.OnClickReturnHome(); Host.Frame(); return null;
                 case "show": return Show();
             }
         }

@@ -25,7 +25,7 @@ public class ArenaTests
     {
         var gm = Open(mode);
         Arena.Do("start");
-        while (!gm.start) Arena.Do("wait 0.0167");
+        while (!gm.start) Wait(0.0167);
         return gm;
     }
 

@@ -108,14 +108,14 @@ namespace UnityEngine
         {
             var bounds = new List<(Collider2D collider, Vector2 min, Vector2 max)>();
             foreach (var g in objects)
-                if (g.activeInHierarchy)
-                    foreach (var c in g.components)
-                        if (c is Rigidbody2D body) g.transform.position += (Vector3)(body.velocity * physicsStep);
-            foreach (var g in objects)
-                if (g.activeInHierarchy)
-                    foreach (var c in g.components)
-                        if (c is Collider2D collider && collider.enabled)
-                            bounds.Add((collider, collider.Center - collider.Half, collider.Center + collider.Half));
+            {
+                if (!g.activeInHierarchy) continue;
+                var body = g.GetComponent<Rigidbody2D>();
+                if (body != null) g.transform.position += (Vector3)(body.velocity * physicsStep);
+                foreach (var c in g.components)
+                    if (c is Collider2D collider && collider.enabled)
+                        bounds.Add((collider, collider.Center - collider.Half, collider.Center + collider.Half));
+            }
             bounds.Sort((a, b) => a.min.x.CompareTo(b.min.x));
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < bounds.Count; i++)
