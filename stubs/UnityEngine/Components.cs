@@ -22,6 +22,7 @@ namespace UnityEngine
     {
         internal Vector2 Center => transform.position;
         internal abstract Vector2 Half { get; }
+        internal Vector2 BoxHalf(Vector2 size) => new Vector2(size.x * Math.Abs(transform.localScale.x), size.y * Math.Abs(transform.localScale.y)) * 0.5f;
     }
 
     public class CircleCollider2D : Collider2D
@@ -33,14 +34,14 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size = new Vector2(1, 1);
-        internal override Vector2 Half => new Vector2(size.x * Math.Abs(transform.localScale.x), size.y * Math.Abs(transform.localScale.y)) * 0.5f;
+        internal override Vector2 Half => BoxHalf(size);
     }
 
     /// <summary>Overlaps as its box.</summary>
     public class CapsuleCollider2D : Collider2D
     {
         public Vector2 size = new Vector2(0.5f, 1);
-        internal override Vector2 Half => new Vector2(size.x * Math.Abs(transform.localScale.x), size.y * Math.Abs(transform.localScale.y)) * 0.5f;
+        internal override Vector2 Half => BoxHalf(size);
     }
 
     public class TextMesh : Component
