@@ -279,7 +279,7 @@ public class GameSceneManager : MonoBehaviour {
 			onesetting = false;
 			gameUI.SetActive (true);
 		}
-		if (yubiOb.activeSelf && Input.GetKeyDown (KeyCode.None)) {
+		if (yubiOb.activeSelf && Input.GetKeyDown (KeyCode.Mouse0)) {
 			yubiOb2.SetActive (false);
 			yubiOb.SetActive (false);
 		}

@@ -22,8 +22,8 @@ public class fingerMove : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        time -= Time.deltaTime;
-        // Every 0.8 seconds the direction flips, so the finger shuttles along a diagonal.
+        time -= Time.unscaledDeltaTime;
+        // Every 0.8 seconds of real time the direction flips, so the finger shuttles along a diagonal.
         if (time < 0)
         {
             time = 0.8f;

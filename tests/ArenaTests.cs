@@ -328,7 +328,10 @@ public class ArenaTests
         Wait(0.1);
         Assert.True(gm.yubiOb.activeSelf);
         Arena.Do("up");
-        while (!gm.start) Wait(0.0167);
+        // Scaled time stands still until the start, but the finger still turns back.
+        var paused = new List<float>();
+        while (!gm.start) { Wait(0.0167); paused.Add(gm.yubiOb.transform.position.x); }
+        Assert.True(paused.Max() > paused.Last());
         var xs = new List<float>();
         for (int i = 0; i < 60; i++)
         {
