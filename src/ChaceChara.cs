@@ -112,7 +112,7 @@ public class ChaceChara : MonoBehaviour
         // to the right gives -90.
         radian = (Mathf.Atan2(dt.x * -1, dt.y)) * Mathf.Rad2Deg;
 
-        myrb.transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(0, 0, radian), Time.deltaTime * speed * 9); ;
+        myrb.transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(0, 0, radian), Time.deltaTime * speed * 9);
     }
     void EatenByReader()
     {

@@ -334,7 +334,7 @@ public class GameSceneManager : MonoBehaviour {
             // A character listed twice in _liveChara would make Dictionary.Add throw.
             for (int i = 0; i < _liveChara.Count; i++)
             {
-                GameObject g = _liveChara[i].gameObject;
+                GameObject g = _liveChara[i];
                 if (g.tag == "Player")
                 {
                     nameScore.Add(g, reaChara.scoreCount);
@@ -490,8 +490,7 @@ public class GameSceneManager : MonoBehaviour {
 				PlayerPrefs.SetInt (key, reaChara.scoreCount);
 			}
 			// MYEMOJI adds up the score of every match.
-			int owneride = PlayerPrefs.GetInt ("MYEMOJI",0) + reaChara.scoreCount;
-			PlayerPrefs.SetInt ("MYEMOJI", owneride);
+			PlayerPrefs.SetInt ("MYEMOJI", PlayerPrefs.GetInt ("MYEMOJI",0) + reaChara.scoreCount);
 			finalRankUp = true;
 			totyuuPanel.SetActive (true);
 			PlayerPrefs.SetInt ("BEFORERANK", playerRank);
@@ -526,8 +525,7 @@ public class GameSceneManager : MonoBehaviour {
 					playerRank = i + 1;
 					finalscore.text = Allscore [i].ToString ();
 					finalscore2.text = Allscore [i].ToString ();
-					int owneride = PlayerPrefs.GetInt ("MYEMOJI",0) + Allscore [i];
-					PlayerPrefs.SetInt ("MYEMOJI", owneride);
+					PlayerPrefs.SetInt ("MYEMOJI", PlayerPrefs.GetInt ("MYEMOJI",0) + Allscore [i]);
 					killtext.text = "kill x " + killcount.ToString ();
 					killtext2.text = "kill x " + killcount.ToString ();
 					playerSp.sprite = player.GetComponent<SpriteRenderer> ().sprite;
@@ -546,7 +544,7 @@ public class GameSceneManager : MonoBehaviour {
 				if(sortedChara[i].tag == "AI"){
 					rankingChara [i].sprite = sortedChara [i].GetComponent<SpriteRenderer> ().sprite;
 					rankingScore [i].text = "x" + Allscore [i].ToString ();
-					rankingName [i].text = sortedChara [i].gameObject.name;
+					rankingName [i].text = sortedChara [i].name;
 				}
 			}
 			// Slots below the survivors are filled from the end of deadChara. The character
@@ -555,7 +553,7 @@ public class GameSceneManager : MonoBehaviour {
 			for (int i = sortedChara.Count; i < Allranking.Count; i++) {
 				rankingName [i].text = deadChara [deadChara.Count - 1].name;
 				rankingChara [i].sprite = skullSp;
-				deadChara.Remove (deadChara [deadChara.Count - 1].gameObject);
+				deadChara.Remove (deadChara [deadChara.Count - 1]);
 			}
 			finalRankUp = true;
 			finalPanel.SetActive (true);
@@ -726,8 +724,7 @@ public class GameSceneManager : MonoBehaviour {
 				if (onewarp && myrankRect != null) {
 					if (myrankRect.localPosition.y >= -93f) {
 						for (int i = 0; i < allrect.Count; i++) {
-							var allrectone1 = allrect [i];
-							allrectone1.localPosition = allrectone1.localPosition - new Vector3 (0, 25f, 0);
+							allrect [i].localPosition -= new Vector3 (0, 25f, 0);
 						}
 					} else {
 						onewarp = false;

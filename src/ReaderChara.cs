@@ -164,7 +164,7 @@ public class ReaderChara : MonoBehaviour {
                 
                 giveBirthChara.transform.position = myChaceChara[myChaceChara.Count-1].transform.position;
                 //追跡体は一番後ろのやつを追いかけてくれる
-                giveBirthChaceChara2.target = myChaceChara[myChaceChara.Count-1].gameObject;
+                giveBirthChaceChara2.target = myChaceChara[myChaceChara.Count-1];
             }
             // Followers carry the player's name so the name check in OnTriggerEnter2D ignores
             // collisions with its own trail.

@@ -92,7 +92,6 @@ namespace UnityEngine
         public int layer;
         public bool activeSelf { get; internal set; } = true;
         public Transform transform { get; }
-        public GameObject gameObject => this;
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         /// <summary>A Transform type among components becomes the transform.</summary>
