@@ -84,7 +84,7 @@ public class GameSceneManager : MonoBehaviour {
 	private float seconds;
 	private float oldSeconds;
 	public float rankingtime = 1f;
-	private float time2 = 3f;
+	private float rankSwipeDelay = 3f;
 	private float produceDropTime;
 	private float produceInterval;
 	private float seiseiradius;
@@ -188,7 +188,7 @@ public class GameSceneManager : MonoBehaviour {
 
 	private void Declaration ()
 	{
-		time2 = 0.5f;
+		rankSwipeDelay = 0.5f;
 		onewarp = true;
 		killcount = 0;
 		onesetting = true;
@@ -792,8 +792,8 @@ public class GameSceneManager : MonoBehaviour {
 		if (!onewarp) {
 			// Uses unscaled time because the time scale is 0 on the final panel. The 0.5 s delay
 			// comes from Declaration.
-			time2 -= Time.unscaledDeltaTime;
-			if (time2 < 0) {
+			rankSwipeDelay -= Time.unscaledDeltaTime;
+			if (rankSwipeDelay < 0) {
 				if (Input.GetKeyDown (KeyCode.Mouse0)) {
 					firstTouchY = Input.mousePosition.y;
 				} if (Input.GetKey (KeyCode.Mouse0)) {

@@ -48,7 +48,7 @@ public class ReaderChara : MonoBehaviour {
     protected GameSceneManager gamema;
 
     //追跡体（子供）のスクリプト
-    ChaceChara giveBirthChaceChara2;
+    ChaceChara giveBirthChaceChara;
 
     //追跡体の数を指定するためのテキスト
     TextMesh myChaceCharaCount;
@@ -148,8 +148,8 @@ public class ReaderChara : MonoBehaviour {
         if (scoreCount % waruKazu == 0)
         {
             giveBirthChara = gamema.GetChaceChara();
-            giveBirthChaceChara2 = giveBirthChara.GetComponent<ChaceChara>();
-            giveBirthChaceChara2.speed = speed;
+            giveBirthChaceChara = giveBirthChara.GetComponent<ChaceChara>();
+            giveBirthChaceChara.speed = speed;
             //追跡体（子供）をリストの一番後ろのやつの後にこしらえる
             if (myChaceChara.Count == 0)
                 
@@ -157,14 +157,14 @@ public class ReaderChara : MonoBehaviour {
                 
                 giveBirthChara.transform.position = transform.position;
                 //追跡体は自分を追いかけてくれる
-                giveBirthChaceChara2.target = gameObject;
+                giveBirthChaceChara.target = gameObject;
             }
             else
             {
                 
                 giveBirthChara.transform.position = myChaceChara[myChaceChara.Count-1].transform.position;
                 //追跡体は一番後ろのやつを追いかけてくれる
-                giveBirthChaceChara2.target = myChaceChara[myChaceChara.Count-1];
+                giveBirthChaceChara.target = myChaceChara[myChaceChara.Count-1];
             }
             // Followers carry the player's name so the name check in OnTriggerEnter2D ignores
             // collisions with its own trail.
@@ -173,7 +173,7 @@ public class ReaderChara : MonoBehaviour {
             giveBirthChara.GetComponent<SpriteRenderer>().sprite = mysp;
 			giveBirthChara.SetActive (true);
             //ChaceCharaに従ってる人数を記録する（つまり自分に従っている人数）
-            ChaceSc.Add(giveBirthChaceChara2);
+            ChaceSc.Add(giveBirthChaceChara);
             myChaceChara.Add(giveBirthChara);
         }
         scoreCount++;

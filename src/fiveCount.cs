@@ -4,8 +4,8 @@ using UnityEngine.UI;
 
 public class fiveCount : MonoBehaviour
 {
-    public　int　kaisuu;
-    public　Text mytext;
+    public int kaisuu;
+    public Text mytext;
     bool bigger;
     bool smaller;
     float time;
